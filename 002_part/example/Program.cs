@@ -43,6 +43,7 @@ internal static class Program
 		std.dy dy;
 		Module1.bki(&dy, &ir, (std.ir*)((byte*)&ir + 12), &ir2);
 		Program.Print("copied with bki", &ir2);
+		Console.WriteLine("copy equal to its source: {0}", Program.Items(&ir2) == Program.Items(&ir));
 		Module1.boi(&ir2);
 		Module1.boi(&ir);
 		Program.Print("torn down", &ir);
@@ -69,9 +70,16 @@ internal static class Program
 
 	private unsafe static void Print(string step, std.ir* r)
 	{
+		Console.WriteLine("{0}: size {1}, capacity {2}, items [{3}]", step, Module1.bpt(*(ResItem**)r, *(ResItem**)((byte*)r + 4)), Module1.bpe(r), Program.Items(r));
+	}
+
+	/// <summary>
+	/// Each item as its int at offset 0 and its byte at offset 4.
+	/// </summary>
+	private unsafe static string Items(std.ir* r)
+	{
 		ResItem* ptr = *(ResItem**)r;
 		int num = Module1.bpt(ptr, *(ResItem**)((byte*)r + 4));
-		string text = string.Join(" ", Enumerable.Range(0, num).Select(i => string.Format("{0}/{1}", *(int*)((byte*)ptr + i * 8), *((byte*)ptr + i * 8 + 4))));
-		Console.WriteLine("{0}: size {1}, capacity {2}, items [{3}]", step, num, Module1.bpe(r), text);
+		return string.Join(" ", Enumerable.Range(0, num).Select(i => string.Format("{0}/{1}", *(int*)((byte*)ptr + i * 8), *((byte*)ptr + i * 8 + 4))));
 	}
 }
