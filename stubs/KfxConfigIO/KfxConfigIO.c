@@ -55,6 +55,7 @@ static int store_value(const char *category, const char *name, const char *value
   char *text = NULL;
   size_t size = 0;
   int stored = 0;
+  int written;
   FILE *file;
   FILE *out;
   if (path == NULL || (out = open_memstream(&text, &size)) == NULL)
@@ -83,10 +84,10 @@ static int store_value(const char *category, const char *name, const char *value
     free(text);
     return 1;
   }
-  stored = fwrite(text, 1, size, file) == size;
-  stored = (fclose(file) == 0) && stored;
+  written = fwrite(text, 1, size, file) == size;
+  written = (fclose(file) == 0) && written;
   free(text);
-  return !stored;
+  return !written;
 }
 
 /* With a null value buffer, sets *size to the length the value needs, terminator included. */
