@@ -45,7 +45,7 @@ mono32() {
 # A 32-bit mono runtime beside the 64-bit one, using its class libraries. Returns non-zero where
 # none starts on this machine.
 setup_mono32() {
-  local arch download
+  local arch download deb
   mono32 --version >/dev/null 2>&1 && return 0
   case "$(uname -m)" in
     x86_64) arch=i386 ;;
