@@ -13,11 +13,12 @@ mkdir -p "$run"
 [ -f "$run/settings.txt" ] || cp "$top/001_GaltarixVRSAdministrationConsole/example/settings.txt" "$run/settings.txt"
 export KFXCONFIGIO_FILE="$run/settings.txt" SERVICES_FOLDER="$run/services" MONO_IOMAP=all
 port=$(sed -n 's/^.*\\PROFILEPUBLISHPORT=//Ip' "$run/settings.txt" | tr -d '\r')
+profiles=$(sed -n 's/^.*\\SERVERPROFILEFOLDER=//Ip' "$run/settings.txt" | tr -d '\r')
 
 if [ -z "${VRS_NO_SERVER:-}" ]; then
   # The server runs until its standard input, fd 4 here, closes.
   exec 4> >(exec mono "$top/stubs/VRSRepositoryServer/bin/Debug/net48/VRSRepositoryServer.exe" \
-    "${port:-3581}" "$run/store" > "$run/server.log" 2>&1)
+    "${port:-3581}" "$run/store" "${profiles:-Profiles}" > "$run/server.log" 2>&1)
   server=$!
   trap 'exec 4>&-; wait $server' EXIT
   for _ in $(seq 100); do

@@ -416,6 +416,7 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
           string fileToDownload;
           string downloadFolder;
           Cursor.Current = Cursors.WaitCursor;
+          result = RepositoryActionResult.SuccessServer;
           foreach (StorageFileInfo fileInfo in fileInfos)
           {
             // Server paths are resolved within the local folder so that a path with ".." cannot
@@ -442,8 +443,6 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
             }
           }
           Cursor.Current = cursor;
-          // A missing stream sets FilesNotFound above, but the loop's end still reports success.
-          result = RepositoryActionResult.SuccessServer;
         }
         else
         {
@@ -566,9 +565,7 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
           }
         }
 
-        // Deletions are listed under the fixed "Profiles" folder, not the configured server
-        // profile folder.
-        StorageFileInfo[] deletedFileInfos = m_ServiceClient.List(Path.Combine(Path.Combine("Profiles", scannerName),
+        StorageFileInfo[] deletedFileInfos = m_ServiceClient.List(Path.Combine(Path.Combine(VRSRepositoryUtilities.CustomizedServerProfileFolder, scannerName),
           VRSRepositoryUtilities.c_DeletedProfileExt));
         if (deletedFileInfos.Length > 0)
         {

@@ -1,4 +1,5 @@
-// Stand-in of the repository service's host: serves the store folder at http://localhost:<port>/
+// Stand-in of the repository service's host: serves the store folder at http://localhost:<port>/,
+// deleting profiles in the server profile folder within it,
 // and, while it runs, registers the service as Running with the service control manager stand-in.
 using System;
 using System.IO;
@@ -12,9 +13,9 @@ namespace VRSRepositoryServer
   {
     public const string c_ServiceName = "Galtarix VRS Repository Service";
 
-    public static ServiceHost Open( int port, string storeFolder )
+    public static ServiceHost Open( int port, string storeFolder, string profileFolder )
     {
-      ServiceHost host = new ServiceHost( new VRSRepositoryService( storeFolder ), new Uri( string.Format( "http://localhost:{0}/", port ) ) );
+      ServiceHost host = new ServiceHost( new VRSRepositoryService( storeFolder, profileFolder ), new Uri( string.Format( "http://localhost:{0}/", port ) ) );
       BasicHttpBinding binding = new BasicHttpBinding()
       {
         TransferMode = TransferMode.Streamed,
@@ -31,12 +32,12 @@ namespace VRSRepositoryServer
     public static int Main( string[] args )
     {
       int port;
-      if ( args.Length != 2 || !int.TryParse( args[0], out port ) )
+      if ( args.Length != 3 || !int.TryParse( args[0], out port ) )
       {
-        Console.Error.WriteLine( "usage: VRSRepositoryServer <port> <store folder>" );
+        Console.Error.WriteLine( "usage: VRSRepositoryServer <port> <store folder> <profile folder>" );
         return 1;
       }
-      ServiceHost host = Open( port, args[1] );
+      ServiceHost host = Open( port, args[1], args[2] );
       string services = Environment.GetEnvironmentVariable( ServiceController.c_FolderVariable );
       string registration = string.IsNullOrEmpty( services ) ? null : Path.Combine( services, c_ServiceName );
       if ( registration != null )

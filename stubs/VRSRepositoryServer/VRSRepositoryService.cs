@@ -18,10 +18,16 @@ namespace VRSRepositoryServer.Services
     private const string c_PasswordFile = ".password";
 
     private readonly string m_StoreFolder;
+    private readonly string m_ProfileFolder;
 
-    public VRSRepositoryService( string storeFolder )
+    /// <summary>
+    /// profileFolder is the server profile folder within the store, as the server's own setting
+    /// names it; deletions happen there.
+    /// </summary>
+    public VRSRepositoryService( string storeFolder, string profileFolder )
     {
       m_StoreFolder = Path.GetFullPath( storeFolder );
+      m_ProfileFolder = profileFolder;
       Directory.CreateDirectory( m_StoreFolder );
     }
 
@@ -63,13 +69,13 @@ namespace VRSRepositoryServer.Services
 
     /// <summary>
     /// VirtualPath is "&lt;name&gt;.cps:&lt;machine&gt;:&lt;domain&gt;:&lt;user&gt;"; the deletion
-    /// is recorded in Profiles\&lt;scanner&gt;\.deleted, where the proxy looks for it.
+    /// is recorded in &lt;profile folder&gt;\&lt;scanner&gt;\.deleted, where the proxy looks for it.
     /// </summary>
     public void DeleteFile( StorageFileInfo deleteFileInfo )
     {
       int colon = deleteFileInfo.VirtualPath.IndexOf( ':' );
       string name = deleteFileInfo.VirtualPath.Substring( 0, colon );
-      string folder = StorePath( Path.Combine( "Profiles", deleteFileInfo.ScannerName ) );
+      string folder = StorePath( Path.Combine( m_ProfileFolder, deleteFileInfo.ScannerName ) );
       string deletedFolder = Path.Combine( folder, c_DeletedFolder );
       Directory.CreateDirectory( deletedFolder );
       File.Delete( Path.Combine( folder, name ) );

@@ -14,6 +14,7 @@ namespace VRSRepository.Tests
   /// </summary>
   public class RepositoryFixture : IDisposable
   {
+    public const string c_ServerProfiles = "SharedProfiles";
     public readonly string Folder = Path.Combine(Path.GetTempPath(), "vrs-tests-" + Guid.NewGuid().ToString("N"));
     public readonly string Settings;
     public readonly string Store;
@@ -39,12 +40,13 @@ namespace VRSRepository.Tests
         category + "InstallType=Workstation",
         category + "SharedElementServer=localhost",
         category + "PROFILEPUBLISHPORT=" + Port,
+        category + VRSRepositoryUtilities.c_ServerProfileFolder + "=" + c_ServerProfiles,
         category + @"InstallDirectory=C:\VRS",
         VRSRepositoryUtilities.kcio_GALTARIX200_PATH_DEFAULTS + @"\ProfileDirectory=" + Profiles
       });
       Environment.SetEnvironmentVariable("KFXCONFIGIO_FILE", Settings);
       Environment.SetEnvironmentVariable("SERVICES_FOLDER", Services);
-      m_Host = VRSRepositoryServer.Program.Open(Port, Store);
+      m_Host = VRSRepositoryServer.Program.Open(Port, Store, c_ServerProfiles);
     }
 
     /// <summary>

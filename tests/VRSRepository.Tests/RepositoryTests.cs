@@ -30,7 +30,7 @@ namespace VRSRepository.Tests
       Assert.Equal(InstallationType.Workstation, VRSRepositoryUtilities.GetInstallationType());
       Assert.Equal("localhost", VRSRepositoryUtilities.SharedElementServer);
       Assert.Equal(m_Fixture.Port.ToString(), VRSRepositoryUtilities.CustomizedProfilePort);
-      Assert.Equal("Profiles", VRSRepositoryUtilities.CustomizedServerProfileFolder);
+      Assert.Equal(RepositoryFixture.c_ServerProfiles, VRSRepositoryUtilities.CustomizedServerProfileFolder);
       Assert.Equal(@"C:\VRS", VRSRepositoryUtilities.InstallationDirectory);
       Assert.Equal(m_Fixture.Profiles, VRSRepositoryUtilities.ProfilesFolder);
       Assert.Equal(Path.Combine(m_Fixture.Profiles, "APC"), VRSRepositoryUtilities.TrainingDataFolder);
@@ -49,12 +49,13 @@ namespace VRSRepository.Tests
       try
       {
         string category = VRSRepositoryUtilities.c_VirtualRescanCategory + @"\";
-        string[] changed = { @"\ProfileSyncTime=", @"\SyncTimeTicks=", @"\PROFILEPUBLISHPORT=", @"\InstallType=" };
+        string[] changed = { @"\ProfileSyncTime=", @"\SyncTimeTicks=", @"\PROFILEPUBLISHPORT=", @"\InstallType=", @"\SERVERPROFILEFOLDER=" };
         File.WriteAllLines(m_Fixture.Settings, settings.Where(line => !changed.Any(line.Contains))
           .Concat(new[] { category + "SyncTimeTicks=soon", category + "PROFILEPUBLISHPORT= " }));
         Assert.Equal(DateTime.MinValue, VRSRepositoryUtilities.GetProfileSyncTime());
         Assert.Equal(DateTime.MinValue, VRSRepositoryUtilities.GetLastSyncTime());
         Assert.Equal("3581", VRSRepositoryUtilities.CustomizedProfilePort);
+        Assert.Equal("Profiles", VRSRepositoryUtilities.CustomizedServerProfileFolder);
         File.AppendAllText(m_Fixture.Settings, category + "ProfileSyncTime=24\n" + category + "InstallType=server\n");
         Assert.Equal(DateTime.MinValue, VRSRepositoryUtilities.GetProfileSyncTime());
         Assert.Equal(InstallationType.Standalone, VRSRepositoryUtilities.GetInstallationType());
@@ -110,7 +111,7 @@ namespace VRSRepository.Tests
     public void J3_PublishProfiles()
     {
       m_Fixture.Publish("J3", "J3a", "J3b");
-      Assert.Equal("J3b", File.ReadAllText(Path.Combine(m_Fixture.Store, "Profiles", "J3", "J3b.cps")));
+      Assert.Equal("J3b", File.ReadAllText(Path.Combine(m_Fixture.Store, RepositoryFixture.c_ServerProfiles, "J3", "J3b.cps")));
 
       string message;
       Assert.Equal(RepositoryActionResult.ServiceException,
@@ -169,7 +170,7 @@ namespace VRSRepository.Tests
       VRSRepositoryServiceProxy proxy = m_Fixture.Proxy();
       string message;
       Assert.Equal(RepositoryActionResult.SuccessServer, proxy.PublishTrainingData("J6", out message));
-      Assert.True(File.Exists(Path.Combine(m_Fixture.Store, "Profiles", "J6", "APC", "sub", "J6.dat")));
+      Assert.True(File.Exists(Path.Combine(m_Fixture.Store, RepositoryFixture.c_ServerProfiles, "J6", "APC", "sub", "J6.dat")));
 
       Directory.Delete(training, true);
       Assert.Equal(RepositoryActionResult.SuccessServer, proxy.DownloadTrainingData("J6", out message));
@@ -200,7 +201,7 @@ namespace VRSRepository.Tests
       m_Fixture.Publish("J9", "J9a");
       using (VRSRepositoryServiceClient client = new VRSRepositoryServiceClient(new EndpointAddress("http://localhost:" + m_Fixture.Port)))
       {
-        Assert.Equal(new[] { "J9a" }, client.List(@"Profiles\J9").Select(info => info.VirtualPath));
+        Assert.Equal(new[] { "J9a" }, client.List(RepositoryFixture.c_ServerProfiles + @"\J9").Select(info => info.VirtualPath));
         Assert.True(client.SetPassword("secret"));
         Assert.True(client.IsPasswordProtected());
         Assert.NotEmpty(client.CheckPassword("wrong"));
