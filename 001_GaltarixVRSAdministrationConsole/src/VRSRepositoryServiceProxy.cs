@@ -101,6 +101,7 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
           DateTime downloadDate = new DateTime(ticks);
           try
           {
+            CheckServiceClient();
             // The marker holds the server's own publish time, so server and local clocks are never
             // compared.
             DateTime publishDate = m_ServiceClient.LastPublish(Path.Combine(VRSRepositoryUtilities.CustomizedServerProfileFolder, scannerName));
@@ -530,6 +531,7 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
         StorageFileInfo[] fileInfos = m_ServiceClient.List(Path.Combine(VRSRepositoryUtilities.CustomizedServerProfileFolder, scannerName));
         if (fileInfos.Length > 0)
         {
+          bool profileMissing = false;
           foreach (StorageFileInfo fileInfo in fileInfos)
           {
             fileToDownload = CombineWithinFolder(profilesFolder, fileInfo.VirtualPath + VRSRepositoryUtilities.c_LocalExt);
@@ -541,6 +543,7 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
                 if (stream == null)
                 {
                   result = RepositoryActionResult.FilesNotFound;
+                  profileMissing = true;
                 }
                 else
                 {
@@ -548,14 +551,18 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
                   {
                     stream.CopyTo(fs);
                   }
+                  //// Mark downloaded profile
+                  fileToDownload = CombineWithinFolder(profilesFolder, fileInfo.VirtualPath + VRSRepositoryUtilities.c_SharedExt);
+                  // The ".shared" marker records that this profile came from the server, so deletions
+                  // from the server can remove both files.
+                  File.WriteAllText( fileToDownload, DateTime.Now.ToString("F"));
+                  // A profile the server had no stream for keeps FilesNotFound, so it is retried.
+                  if (!profileMissing)
+                  {
+                    result = RepositoryActionResult.SuccessServer;
+                  }
                 }
               }
-              //// Mark downloaded profile
-              fileToDownload = CombineWithinFolder(profilesFolder, fileInfo.VirtualPath + VRSRepositoryUtilities.c_SharedExt);
-              // The ".shared" marker records that this profile came from the server, so deletions
-              // from the server can remove both files.
-              File.WriteAllText( fileToDownload, DateTime.Now.ToString("F"));
-              result = RepositoryActionResult.SuccessServer;
             }
             //// Profile with local mark is not overwritten
             else if (result == RepositoryActionResult.Initial)
