@@ -66,14 +66,18 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
     }
 
     /// <summary>
-    /// Closes only an opened channel, so disposing a client that was never opened or has faulted
-    /// does not throw from Close.
+    /// Closes only an opened channel and aborts any other, so disposing a client that was never
+    /// opened or has faulted does not throw from Close and still releases the channel.
     /// </summary>
     void IDisposable.Dispose()
     {
       if ( State == CommunicationState.Opened )
       {
         Close();
+      }
+      else
+      {
+        Abort();
       }
     }
   }
