@@ -13,7 +13,7 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
   public class VRSRepositoryServiceClient : ClientBase<IVRSRepositoryService>, IVRSRepositoryService, IDisposable
   {
     public VRSRepositoryServiceClient( EndpointAddress remoteAddress )
-      : base("VRSRepositoryService", remoteAddress )
+      : base(VRSRepositoryUtilities.c_epName, remoteAddress )
     {
     }
 

@@ -72,7 +72,7 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
       }
       catch ( CommunicationObjectFaultedException e )
       {
-        VRSRepositoryUtilities.WriteToEventLog("Galtarix VRS Repository", string.Format("Terminate(): {0}", e.Message), System.Diagnostics.EventLogEntryType.Error);
+        VRSRepositoryUtilities.WriteToEventLog(VRSRepositoryUtilities.c_VRS_REP, string.Format("Terminate(): {0}", e.Message), System.Diagnostics.EventLogEntryType.Error);
         m_ServiceClient.Abort();
       }
       finally
@@ -110,7 +110,7 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
           catch (Exception exc)
           {
             excMessage = exc.Message;
-            VRSRepositoryUtilities.WriteToEventLog("Galtarix VRS Repository", excMessage, System.Diagnostics.EventLogEntryType.Error);
+            VRSRepositoryUtilities.WriteToEventLog(VRSRepositoryUtilities.c_VRS_REP, excMessage, System.Diagnostics.EventLogEntryType.Error);
           }
         }
         else
@@ -235,7 +235,7 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
       {
         excMessage = exc.Message;
         result = RepositoryActionResult.ServiceException;
-        VRSRepositoryUtilities.WriteToEventLog("Galtarix VRS Repository", string.Format("DeletePublishedProfile(): {0}", excMessage), System.Diagnostics.EventLogEntryType.Error);
+        VRSRepositoryUtilities.WriteToEventLog(VRSRepositoryUtilities.c_VRS_REP, string.Format("DeletePublishedProfile(): {0}", excMessage), System.Diagnostics.EventLogEntryType.Error);
       }
       return result;
     }
@@ -285,16 +285,16 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
             ? VRSRepositoryUtilities.c_localhost
             : VRSRepositoryUtilities.SharedElementServer;
 
-          string epAddress = string.Format("http://{0}:" + VRSRepositoryUtilities.CustomizedProfilePort, machineName);
+          string epAddress = string.Format(VRSRepositoryUtilities.c_epAddress + VRSRepositoryUtilities.CustomizedProfilePort, machineName);
           EndpointAddress endpointAddress = new EndpointAddress(epAddress);
           m_ServiceClient = new VRSRepositoryServiceClient(endpointAddress);
-          VRSRepositoryUtilities.WriteToEventLog("Galtarix VRS Repository", string.Format("CreateServiceClient(): port {0}", VRSRepositoryUtilities.CustomizedProfilePort), System.Diagnostics.EventLogEntryType.Information);
+          VRSRepositoryUtilities.WriteToEventLog(VRSRepositoryUtilities.c_VRS_REP, string.Format("CreateServiceClient(): port {0}", VRSRepositoryUtilities.CustomizedProfilePort), System.Diagnostics.EventLogEntryType.Information);
         }
       }
       catch (Exception exc)
       {
         m_ServiceExceptionMessage = exc.Message;
-        VRSRepositoryUtilities.WriteToEventLog("Galtarix VRS Repository", string.Format("CreateServiceClient(): {0}", m_ServiceExceptionMessage), System.Diagnostics.EventLogEntryType.Error);
+        VRSRepositoryUtilities.WriteToEventLog(VRSRepositoryUtilities.c_VRS_REP, string.Format("CreateServiceClient(): {0}", m_ServiceExceptionMessage), System.Diagnostics.EventLogEntryType.Error);
       }
     }
 
@@ -315,7 +315,7 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
       catch (Exception exc)
       {
         excMessage = exc.Message;
-        VRSRepositoryUtilities.WriteToEventLog("Galtarix VRS Repository", string.Format("StoreLastPublished(): {0}", excMessage), System.Diagnostics.EventLogEntryType.Error);
+        VRSRepositoryUtilities.WriteToEventLog(VRSRepositoryUtilities.c_VRS_REP, string.Format("StoreLastPublished(): {0}", excMessage), System.Diagnostics.EventLogEntryType.Error);
       }
     }
 
@@ -375,7 +375,7 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
         Cursor.Current = cursor;
         excMessage = exc.Message;
         result = RepositoryActionResult.ServiceException;
-        VRSRepositoryUtilities.WriteToEventLog("Galtarix VRS Repository", string.Format("PublishServerTrainingData(): {0}", excMessage), System.Diagnostics.EventLogEntryType.Error);
+        VRSRepositoryUtilities.WriteToEventLog(VRSRepositoryUtilities.c_VRS_REP, string.Format("PublishServerTrainingData(): {0}", excMessage), System.Diagnostics.EventLogEntryType.Error);
       }
       return result;
     }
@@ -406,7 +406,7 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
             }
             catch (Exception exc)
             {
-              VRSRepositoryUtilities.WriteToEventLog("Galtarix VRS Repository", exc.Message, System.Diagnostics.EventLogEntryType.Error);
+              VRSRepositoryUtilities.WriteToEventLog(VRSRepositoryUtilities.c_VRS_REP, exc.Message, System.Diagnostics.EventLogEntryType.Error);
             }
           }
           if (!Directory.Exists(strFolder))
@@ -455,7 +455,7 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
         Cursor.Current = cursor;
         excMessage = exc.Message;
         result = RepositoryActionResult.ServiceException;
-        VRSRepositoryUtilities.WriteToEventLog("Galtarix VRS Repository", string.Format("DownloadServerTrainingData(): {0}", excMessage), System.Diagnostics.EventLogEntryType.Error);
+        VRSRepositoryUtilities.WriteToEventLog(VRSRepositoryUtilities.c_VRS_REP, string.Format("DownloadServerTrainingData(): {0}", excMessage), System.Diagnostics.EventLogEntryType.Error);
       }
       return result;
     }
@@ -502,7 +502,7 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
       {
         excMessage = exc.Message;
         result = RepositoryActionResult.ServiceException;
-        VRSRepositoryUtilities.WriteToEventLog("Galtarix VRS Repository", string.Format("PublishServerProfile(): {0}", excMessage), System.Diagnostics.EventLogEntryType.Error);
+        VRSRepositoryUtilities.WriteToEventLog(VRSRepositoryUtilities.c_VRS_REP, string.Format("PublishServerProfile(): {0}", excMessage), System.Diagnostics.EventLogEntryType.Error);
       }
 
       return result;
@@ -601,7 +601,7 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
       {
         excMessage = exc.Message;
         result = RepositoryActionResult.ServiceException;
-        VRSRepositoryUtilities.WriteToEventLog("Galtarix VRS Repository", string.Format("DownloadServerProfiles(): {0}", excMessage), System.Diagnostics.EventLogEntryType.Error);
+        VRSRepositoryUtilities.WriteToEventLog(VRSRepositoryUtilities.c_VRS_REP, string.Format("DownloadServerProfiles(): {0}", excMessage), System.Diagnostics.EventLogEntryType.Error);
       }
 
       return result;
