@@ -108,8 +108,7 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
     {
       get
       {
-        string port = string.Empty;
-        port = GetConfigParamString(c_VirtualRescanCategory, c_ProfilePublishPort);
+        string port = GetConfigParamString(c_VirtualRescanCategory, c_ProfilePublishPort);
         if (string.IsNullOrEmpty(port) || (port.Trim().Length == 0))
         {
           port = c_PublishPort;
@@ -125,13 +124,12 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
     {
       get
       {
-        string sevrerProfiles = string.Empty;
-        sevrerProfiles = GetConfigParamString(c_VirtualRescanCategory, c_ServerProfileFolder);
-        if (string.IsNullOrEmpty(sevrerProfiles) || (sevrerProfiles.Trim().Length == 0))
+        string serverProfiles = GetConfigParamString(c_VirtualRescanCategory, c_ServerProfileFolder);
+        if (string.IsNullOrEmpty(serverProfiles) || (serverProfiles.Trim().Length == 0))
         {
-          sevrerProfiles = c_Profiles;
+          serverProfiles = c_Profiles;
         }
-        return sevrerProfiles;
+        return serverProfiles;
       }
     }
 
@@ -163,8 +161,7 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
       {
         if (string.IsNullOrEmpty(sm_strProfilesFolder))
         {
-          string profilesFolder = string.Empty;
-          profilesFolder = GetConfigParamString(kcio_GALTARIX200_PATH_DEFAULTS, kcio_ProfileDirectory);
+          string profilesFolder = GetConfigParamString(kcio_GALTARIX200_PATH_DEFAULTS, kcio_ProfileDirectory);
           if (string.IsNullOrEmpty(profilesFolder) || (profilesFolder.Trim().Length == 0))
           {
             string commonApplicationData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
@@ -172,10 +169,10 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
             // used.
             profilesFolder = Path.Combine(commonApplicationData, @"Galtarix\Vrs\Profiles");
           }
-          sm_strProfilesFolder = profilesFolder.Clone() as string;
+          sm_strProfilesFolder = profilesFolder;
         }
 
-        return sm_strProfilesFolder.Clone() as string;
+        return sm_strProfilesFolder;
       }
     }
 
@@ -227,7 +224,7 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
       bool result = SetConfigParamInt(c_VirtualRescanCategory, c_ProfileSyncTime, c_DefaultSyncTime);
       if (!result)
       {
-        WriteToEventLog(c_VRS_REP, string.Format("SetProfileSyncTime(): Write to GaltarixReg.xml failed"), EventLogEntryType.Warning);
+        WriteToEventLog(c_VRS_REP, "SetProfileSyncTime(): Write to GaltarixReg.xml failed", EventLogEntryType.Warning);
       }
       return result;
     }
@@ -250,7 +247,7 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
       bool result = SetConfigParamString(c_VirtualRescanCategory, c_SyncTimeTicks, DateTime.Now.Ticks.ToString());
       if (!result)
       {
-        WriteToEventLog(c_VRS_REP, string.Format("SetLastSyncTime(): Write to GaltarixReg.xml failed"), EventLogEntryType.Warning);
+        WriteToEventLog(c_VRS_REP, "SetLastSyncTime(): Write to GaltarixReg.xml failed", EventLogEntryType.Warning);
       }
       return result;
     }
