@@ -338,10 +338,6 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
           int index;
           string relativePath;
           string pathToPublish;
-          string machineName = Environment.MachineName;
-          string domain = Environment.UserDomainName;
-          string user = Environment.UserName;
-          string forHash = machineName + ":" + domain + ":" + user;
 
           Cursor.Current = Cursors.WaitCursor;
           foreach (string filepath in files)
@@ -472,14 +468,6 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
 
       try
       {
-
-        string machineName = Environment.MachineName;
-        string domain = Environment.UserDomainName;
-        string user = Environment.UserName;
-
-        string forHash = machineName + ":" + domain + ":" + user;
-
-
         foreach ( string profile in profilesToPublish )
         {
           string relativePath = profile + VRSRepositoryUtilities.c_ProfileExt;
@@ -519,7 +507,6 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
       excMessage = string.Empty;
       try
       {
-        string strFolder = VRSRepositoryUtilities.TrainingDataFolder;
         string profilesFolder = VRSRepositoryUtilities.ProfilesFolder;
 
         if (!Directory.Exists(profilesFolder))
@@ -576,7 +563,6 @@ namespace Galtarix.VRS.Administration.Console.VRSRepository
           VRSRepositoryUtilities.c_DeletedProfileExt));
         if (deletedFileInfos.Length > 0)
         {
-          fileToDownload = string.Empty;
           foreach (StorageFileInfo deletedFileInfo in deletedFileInfos)
           {
             fileToDownload = CombineWithinFolder(profilesFolder, deletedFileInfo.VirtualPath + VRSRepositoryUtilities.c_LocalExt);
