@@ -44,7 +44,7 @@ namespace FoX.Care2.Tests
 		}
 
 		[Fact]
-		public void K1_VectorStorage()
+		public void VectorStorage()
 		{
 			Assert.Equal(4, IntPtr.Size);
 			std.ir v;
@@ -105,7 +105,7 @@ namespace FoX.Care2.Tests
 		}
 
 		[Fact]
-		public void K2_RangeAssignment()
+		public void RangeAssignment()
 		{
 			ResItem* items = Items(5, 7, 9);
 			std.ir v = default(std.ir);
@@ -149,7 +149,7 @@ namespace FoX.Care2.Tests
 		}
 
 		[Fact]
-		public void K3_CopyVectorsOfVectors()
+		public void CopyVectorsOfVectors()
 		{
 			ResItem* items = Items(5, 7, 9);
 			std.ir* source = (std.ir*)Module1.@new(24u);
@@ -200,7 +200,7 @@ namespace FoX.Care2.Tests
 		}
 
 		[Fact]
-		public void K4_TreeNodes()
+		public void TreeNodes()
 		{
 			std.jn head = default(std.jn);
 			*((byte*)&head + 13) = 1;
@@ -251,7 +251,7 @@ namespace FoX.Care2.Tests
 		}
 
 		[Fact]
-		public void K5_ElementCopies()
+		public void ElementCopies()
 		{
 			ResItem64* items = (ResItem64*)Module1.@new(160u);
 			for (int i = 0; i < 160; i++)
@@ -289,7 +289,7 @@ namespace FoX.Care2.Tests
 		}
 
 		[Fact]
-		public void K6_RangeHelpers()
+		public void RangeHelpers()
 		{
 			int* ints = stackalloc int[8];
 			for (int i = 0; i < 8; i++)

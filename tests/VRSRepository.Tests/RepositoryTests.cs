@@ -25,7 +25,7 @@ namespace VRSRepository.Tests
     }
 
     [Fact]
-    public void J1_SettingsAreReadFromTheStore()
+    public void SettingsAreReadFromTheStore()
     {
       Assert.Equal(InstallationType.Workstation, VRSRepositoryUtilities.GetInstallationType());
       Assert.Equal("localhost", VRSRepositoryUtilities.SharedElementServer);
@@ -67,7 +67,7 @@ namespace VRSRepository.Tests
     }
 
     [Fact]
-    public void J2_ProxySetUpAndServerInstallWithoutService()
+    public void ProxySetUpAndServerInstallWithoutService()
     {
       typeof(VRSRepositoryServiceProxy).GetField("m_ProxyManager", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
       Exception notInitialized = Assert.Throws<Exception>(() => VRSRepositoryServiceProxy.GetInstance());
@@ -77,11 +77,11 @@ namespace VRSRepository.Tests
       Assert.Same(proxy, VRSRepositoryServiceProxy.GetInstance());
       proxy.Initialize(InstallationType.Server);
       string message;
-      Assert.Equal(RepositoryActionResult.ServiceException, proxy.DownloadProfiles("J2", out message));
+      Assert.Equal(RepositoryActionResult.ServiceException, proxy.DownloadProfiles("Server", out message));
       Assert.Equal("Failed to create the Download Service.", message);
-      Assert.Equal(RepositoryActionResult.ServiceException, proxy.PublishTrainingData("J2", out message));
+      Assert.Equal(RepositoryActionResult.ServiceException, proxy.PublishTrainingData("Server", out message));
       Assert.Equal("Failed to create the Publish Service.", message);
-      Assert.Equal(RepositoryActionResult.Initial, proxy.DeletePublishedProfile("J2", "any", out message));
+      Assert.Equal(RepositoryActionResult.Initial, proxy.DeletePublishedProfile("Server", "any", out message));
       proxy.Terminate();
     }
 
@@ -108,27 +108,27 @@ namespace VRSRepository.Tests
     }
 
     [Fact]
-    public void J3_PublishProfiles()
+    public void PublishProfiles()
     {
-      m_Fixture.Publish("J3", "J3a", "J3b");
-      Assert.Equal("J3b", File.ReadAllText(Path.Combine(m_Fixture.Store, RepositoryFixture.c_ServerProfiles, "J3", "J3b.cps")));
+      m_Fixture.Publish("Publish", "PublishedA", "PublishedB");
+      Assert.Equal("PublishedB", File.ReadAllText(Path.Combine(m_Fixture.Store, RepositoryFixture.c_ServerProfiles, "Publish", "PublishedB.cps")));
 
       string message;
       Assert.Equal(RepositoryActionResult.ServiceException,
-        m_Fixture.Proxy().PublishProfile(new ArrayList { "missing" }, m_Fixture.Folder, "J3", out message));
+        m_Fixture.Proxy().PublishProfile(new ArrayList { "missing" }, m_Fixture.Folder, "Publish", out message));
       Assert.NotEmpty(message);
     }
 
     [Fact]
-    public void J4_DownloadProfiles()
+    public void DownloadProfiles()
     {
-      m_Fixture.Publish("J4", "J4a", "J4b");
+      m_Fixture.Publish("Download", "DownloadedA", "DownloadedB");
       VRSRepositoryServiceProxy proxy = m_Fixture.Proxy();
       string message;
-      Assert.Equal(RepositoryActionResult.SuccessServer, proxy.DownloadProfiles("J4", out message));
-      Assert.Equal("J4a", File.ReadAllText(Local("J4a.cps")));
-      Assert.True(File.Exists(Local("J4b.shared")));
-      Assert.True(long.Parse(File.ReadAllText(Local("J4.download"))) > 0);
+      Assert.Equal(RepositoryActionResult.SuccessServer, proxy.DownloadProfiles("Download", out message));
+      Assert.Equal("DownloadedA", File.ReadAllText(Local("DownloadedA.cps")));
+      Assert.True(File.Exists(Local("DownloadedB.shared")));
+      Assert.True(long.Parse(File.ReadAllText(Local("Download.download"))) > 0);
       proxy.Terminate();
     }
 
@@ -148,60 +148,60 @@ namespace VRSRepository.Tests
     }
 
     [Fact]
-    public void J5_DownloadRequiredFollowsPublishing()
+    public void DownloadRequiredFollowsPublishing()
     {
-      m_Fixture.Publish("J5", "J5a");
+      m_Fixture.Publish("Required", "RequiredA");
       VRSRepositoryServiceProxy proxy = m_Fixture.Proxy();
       string message;
-      Assert.True(proxy.DownloadRequired("J5", out message));
-      proxy.DownloadProfiles("J5", out message);
-      Assert.False(proxy.DownloadRequired("J5", out message));
+      Assert.True(proxy.DownloadRequired("Required", out message));
+      proxy.DownloadProfiles("Required", out message);
+      Assert.False(proxy.DownloadRequired("Required", out message));
       Assert.Empty(message);
-      m_Fixture.Publish("J5", "J5b");
-      Assert.True(proxy.DownloadRequired("J5", out message));
+      m_Fixture.Publish("Required", "RequiredB");
+      Assert.True(proxy.DownloadRequired("Required", out message));
     }
 
     [Fact]
-    public void J6_J7_PublishAndDownloadTrainingData()
+    public void PublishAndDownloadTrainingData()
     {
       string training = VRSRepositoryUtilities.TrainingDataFolder;
       Directory.CreateDirectory(Path.Combine(training, "sub"));
-      File.WriteAllText(Path.Combine(training, "sub", "J6.dat"), "trained");
+      File.WriteAllText(Path.Combine(training, "sub", "Training.dat"), "trained");
       VRSRepositoryServiceProxy proxy = m_Fixture.Proxy();
       string message;
-      Assert.Equal(RepositoryActionResult.SuccessServer, proxy.PublishTrainingData("J6", out message));
-      Assert.True(File.Exists(Path.Combine(m_Fixture.Store, RepositoryFixture.c_ServerProfiles, "J6", "APC", "sub", "J6.dat")));
+      Assert.Equal(RepositoryActionResult.SuccessServer, proxy.PublishTrainingData("Training", out message));
+      Assert.True(File.Exists(Path.Combine(m_Fixture.Store, RepositoryFixture.c_ServerProfiles, "Training", "APC", "sub", "Training.dat")));
 
       Directory.Delete(training, true);
-      Assert.Equal(RepositoryActionResult.SuccessServer, proxy.DownloadTrainingData("J6", out message));
-      Assert.Equal("trained", File.ReadAllText(Path.Combine(training, "sub", "J6.dat")));
-      Assert.Equal(RepositoryActionResult.NoServerFiles, proxy.DownloadTrainingData("J7", out message));
+      Assert.Equal(RepositoryActionResult.SuccessServer, proxy.DownloadTrainingData("Training", out message));
+      Assert.Equal("trained", File.ReadAllText(Path.Combine(training, "sub", "Training.dat")));
+      Assert.Equal(RepositoryActionResult.NoServerFiles, proxy.DownloadTrainingData("Untrained", out message));
     }
 
     [Fact]
-    public void J8_DeletedProfileIsRemovedLocallyOnDownload()
+    public void DeletedProfileIsRemovedLocallyOnDownload()
     {
-      m_Fixture.Publish("J8", "J8gone", "J8kept");
+      m_Fixture.Publish("Delete", "Deleted", "Remaining");
       VRSRepositoryServiceProxy proxy = m_Fixture.Proxy();
       string message;
-      proxy.DownloadProfiles("J8", out message);
-      Assert.True(File.Exists(Local("J8gone.shared")));
+      proxy.DownloadProfiles("Delete", out message);
+      Assert.True(File.Exists(Local("Deleted.shared")));
 
-      Assert.Equal(RepositoryActionResult.SuccessServer, proxy.DeletePublishedProfile("J8", "J8gone", out message));
-      Assert.True(proxy.DownloadRequired("J8", out message));
-      Assert.Equal(RepositoryActionResult.SuccessServer, proxy.DownloadProfiles("J8", out message));
-      Assert.False(File.Exists(Local("J8gone.cps")));
-      Assert.False(File.Exists(Local("J8gone.shared")));
-      Assert.True(File.Exists(Local("J8kept.cps")));
+      Assert.Equal(RepositoryActionResult.SuccessServer, proxy.DeletePublishedProfile("Delete", "Deleted", out message));
+      Assert.True(proxy.DownloadRequired("Delete", out message));
+      Assert.Equal(RepositoryActionResult.SuccessServer, proxy.DownloadProfiles("Delete", out message));
+      Assert.False(File.Exists(Local("Deleted.cps")));
+      Assert.False(File.Exists(Local("Deleted.shared")));
+      Assert.True(File.Exists(Local("Remaining.cps")));
     }
 
     [Fact]
-    public void J9_ClientCalls()
+    public void ClientCalls()
     {
-      m_Fixture.Publish("J9", "J9a");
+      m_Fixture.Publish("Client", "Listed");
       using (VRSRepositoryServiceClient client = new VRSRepositoryServiceClient(new EndpointAddress("http://localhost:" + m_Fixture.Port)))
       {
-        Assert.Equal(new[] { "J9a" }, client.List(RepositoryFixture.c_ServerProfiles + @"\J9").Select(info => info.VirtualPath));
+        Assert.Equal(new[] { "Listed" }, client.List(RepositoryFixture.c_ServerProfiles + @"\Client").Select(info => info.VirtualPath));
         Assert.True(client.SetPassword("secret"));
         Assert.True(client.IsPasswordProtected());
         Assert.NotEmpty(client.CheckPassword("wrong"));
